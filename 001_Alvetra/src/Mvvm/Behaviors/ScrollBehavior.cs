@@ -27,13 +27,14 @@ namespace Alvetra.Mvvm.Behaviors
         }
 
         /// <summary>
-        /// Hooks the first ScrollViewer that GetChildren returns. If there is none when the
-        /// property is set, nothing is hooked. Removing before adding keeps a single handler.
+        /// Hooks the nearest ScrollViewer that encloses the element, the first that GetAscendants
+        /// returns. If there is none when the property is set, nothing is hooked. Removing before
+        /// adding keeps a single handler.
         /// </summary>
         private static void OnViewChangedPropertyChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            var scrollViewer = d.GetChildren().OfType<ScrollViewer>().FirstOrDefault();
+            var scrollViewer = d.GetAscendants().OfType<ScrollViewer>().FirstOrDefault();
             if (scrollViewer == null) return;
 
             scrollViewer.ViewChanged -= ScrollViewerOnViewChanged;
