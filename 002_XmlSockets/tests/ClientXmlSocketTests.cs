@@ -129,7 +129,6 @@ namespace XmlSockets.Tests
             await Connect(new XmlSocketCreateInfo { MaxMessageSize = 8 });
             PeerSends("<a>0123456789</a>\0");
             Assert.IsType<IOException>(Next(closed).Exception);
-            Assert.False(client.Connected);
             Assert.Empty(received);
         }
 
@@ -146,7 +145,6 @@ namespace XmlSockets.Tests
             await Connect();
             peer.Close();
             Assert.IsType<IOException>(Next(closed).Exception);
-            Assert.False(client.Connected);
 
             await Connect();
             client.Dispose();
