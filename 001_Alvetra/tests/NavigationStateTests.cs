@@ -148,11 +148,15 @@ namespace Alvetra.Tests
         }
 
         [Fact]
-        public void ParameterTheParserCannotReadIsLeftOut()
+        public void RestoredPageGetsItsGuidParameterBack()
         {
-            navigation.Navigate(typeof(PageA), Guid.NewGuid());
-            navigation.SetNavigationState(navigation.GetNavigationState());
-            Assert.Equal("To null", Model(frame).Heard.Single());
+            var id = Guid.NewGuid();
+            navigation.Navigate(typeof(PageA), id);
+            var restoredFrame = new Frame();
+            var restored = new NavigationState();
+            ((IElementWrapper)restored).AddElement(restoredFrame);
+            restored.SetNavigationState(navigation.GetNavigationState());
+            Assert.Equal("To Back " + id, Model(restoredFrame).Heard.Single());
         }
 
         [Fact]

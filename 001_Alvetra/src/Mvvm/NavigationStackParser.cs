@@ -54,8 +54,11 @@ namespace Alvetra.Mvvm
           // Substring with length 0 at the end of the text would still work, but this avoids
           // advancing past a separator that is not there.
           var stringValue = paramLength == 0 ? string.Empty : ReadSubstring(state, ref startIndex, paramLength);
-          // Invariant culture keeps numbers like "1.5" readable regardless of the device language.
-          stackItem.Parameter = Convert.ChangeType(stringValue, type, CultureInfo.InvariantCulture);
+          // ChangeType cannot read a Guid. Invariant culture keeps numbers like "1.5" readable
+          // regardless of the device language.
+          stackItem.Parameter = type == typeof(Guid)
+            ? Guid.Parse(stringValue)
+            : Convert.ChangeType(stringValue, type, CultureInfo.InvariantCulture);
         }
 
         navigationStack.Items.Add(stackItem);
