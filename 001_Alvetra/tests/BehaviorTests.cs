@@ -177,16 +177,20 @@ namespace Alvetra.Tests
         }
 
         [Fact]
-        public void ScrollViewChangeRunsTheEnclosedElementsCommand()
+        public void ScrollViewChangeRunsTheOwningElementsCommand()
         {
-            var element = new Canvas();
-            var viewer = new ScrollViewer { Content = Tree(element) };
+            var viewer = new ScrollViewer();
+            var element = Tree(viewer);
+            var outer = Tree(element);
             var command = new TestCommand();
+            var outerCommand = new TestCommand();
+            ScrollBehavior.SetViewChanged(outer, outerCommand);
             ScrollBehavior.SetViewChanged(element, command);
 
             viewer.SimulateViewChange(true);
             viewer.SimulateViewChange(false);
             Assert.Equal(new object[] { true, false }, command.Executed);
+            Assert.Empty(outerCommand.Executed);
         }
     }
 }

@@ -27,14 +27,13 @@ namespace Alvetra.Mvvm.Behaviors
         }
 
         /// <summary>
-        /// Hooks the nearest ScrollViewer that encloses the element, the first that GetAscendants
-        /// returns. If there is none when the property is set, nothing is hooked. Removing before
-        /// adding keeps a single handler.
+        /// Hooks the first ScrollViewer that GetChildren returns. If there is none when the
+        /// property is set, nothing is hooked. Removing before adding keeps a single handler.
         /// </summary>
         private static void OnViewChangedPropertyChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            var scrollViewer = d.GetAscendants().OfType<ScrollViewer>().FirstOrDefault();
+            var scrollViewer = d.GetChildren().OfType<ScrollViewer>().FirstOrDefault();
             if (scrollViewer == null) return;
 
             scrollViewer.ViewChanged -= ScrollViewerOnViewChanged;
@@ -45,11 +44,12 @@ namespace Alvetra.Mvvm.Behaviors
             ScrollViewerViewChangedEventArgs scrollViewerViewChangedEventArgs)
         {
             var scrollViewer = (ScrollViewer) sender;
-            // Only the first descendant found breadth-first that carries a command is run. It
-            // receives IsIntermediate, which is true while the view is still moving.
-            foreach (var descendant in scrollViewer.GetDescendants(TraversalKind.BreadthFirst))
+            // Only the nearest ascendant that carries a command is run, the element that owns the
+            // ScrollViewer. It receives IsIntermediate, which is true while the view is still
+            // moving.
+            foreach (var ascendant in scrollViewer.GetAscendants())
             {
-                var command = GetViewChanged(descendant);
+                var command = GetViewChanged(ascendant);
                 if (command != null)
                 {
                     command.Execute(scrollViewerViewChangedEventArgs.IsIntermediate);
