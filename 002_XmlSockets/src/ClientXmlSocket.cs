@@ -134,6 +134,7 @@ namespace XmlSockets
 			{
 				throw new InvalidOperationException("Already connected");
 			}
+			close();
 			this.XmlSocket = new XmlSocket(
 				InternalSocket.Create(), 
 				this.SocketCreateInfo);
@@ -244,9 +245,7 @@ namespace XmlSockets
 
 		private void onReceive(ClientXmlSocketReceiveEventArgs args)
 		{
-			if (this.receive != null) {
-				this.receive(args);
-			}
+			this.receive?.Invoke(args);
 		}
 
 		private void onClose(Exception e, string reason)
@@ -254,9 +253,7 @@ namespace XmlSockets
 			var args = new ClientXmlSocketCloseEventArgs(this);
 			args.Reason = reason;
 			args.Exception = e;
-			if (this.closed != null) {
-				this.closed(args);
-			}
+			this.closed?.Invoke(args);
 		}
 
 		private async Task receiveLoop()
@@ -297,9 +294,9 @@ namespace XmlSockets
 							}
 						};
 						// Receiving repeats until Connected turns false, which includes Close or
-						// Dispose clearing XmlSocket.
+						// Dispose clearing XmlSocket, even between the check and the next read.
 						do {
-							await XmlSocket.ReceiveAsync(handler).ConfigureAwait(false);
+							await (XmlSocket?.ReceiveAsync(handler) ?? Task.CompletedTask).ConfigureAwait(false);
 						} while (Connected);
 					}).Unwrap().ConfigureAwait(false);
 				}).ConfigureAwait(false);
