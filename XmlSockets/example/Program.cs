@@ -1,6 +1,6 @@
 // Connects to an XML-socket server, sends the messages given on the command line, prints each
 // element received and the reason the socket closed.
-// Usage: dotnet run --project 002_XmlSockets/example -- <host> <port> <message>...
+// Usage: dotnet run --project XmlSockets/example -- <host> <port> <message>...
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 // Puts a Frame into the stand-in window, navigates between two pages through a NavigationState,
 // saves and restores the history, and prints what each page model heard.
-// Usage: dotnet run --project 001_Alvetra/example
+// Usage: dotnet run --project Alvetra/example
 using System;
 using Alvetra.Converters;
 using Alvetra.Mvvm;
