@@ -20,15 +20,15 @@ namespace XmlSockets
 		/// </summary>
 		public ClientXmlSocket() : this(new XmlSocketCreateInfo(), SynchronizationContext.Current){}
 
-		public ClientXmlSocket(XmlSocketCreateInfo careteInfo, SynchronizationContext synchronizationContext)
+		public ClientXmlSocket(XmlSocketCreateInfo createInfo, SynchronizationContext synchronizationContext)
 		{
 			XmlSocket = null;
 			this.closed = null;
 			this.receive = null;
 
-			this.reaceiveLoopTask = null;
+			this.receiveLoopTask = null;
 
-			SocketCreateInfo = careteInfo;
+			SocketCreateInfo = createInfo;
 			this.synchronizationContext = synchronizationContext;
 		}
 
@@ -40,7 +40,7 @@ namespace XmlSockets
         private ClientXmlSocketCloseHandler closed;
         private ClientXmlSocketReceiveHandler receive;
         
-		System.Threading.Tasks.Task reaceiveLoopTask;
+		Task receiveLoopTask;
 		private SynchronizationContext synchronizationContext;
 
 		public event ClientXmlSocketCloseHandler Closed
@@ -52,9 +52,9 @@ namespace XmlSockets
 				while (true)
 				{
 					ClientXmlSocketCloseHandler original = this.closed;
-					ClientXmlSocketCloseHandler handler2 = (ClientXmlSocketCloseHandler)Delegate.Combine(original, value);
-					ClientXmlSocketCloseHandler handler3 = Interlocked.CompareExchange(ref this.closed, handler2, original);
-					if (ReferenceEquals(handler3, original))
+					ClientXmlSocketCloseHandler updated = (ClientXmlSocketCloseHandler)Delegate.Combine(original, value);
+					ClientXmlSocketCloseHandler previous = Interlocked.CompareExchange(ref this.closed, updated, original);
+					if (ReferenceEquals(previous, original))
 					{
 						return;
 					}
@@ -65,9 +65,9 @@ namespace XmlSockets
 				while (true)
 				{
 					ClientXmlSocketCloseHandler original = this.closed;
-					ClientXmlSocketCloseHandler handler2 = (ClientXmlSocketCloseHandler)Delegate.Remove(original, value);
-					ClientXmlSocketCloseHandler handler3 = Interlocked.CompareExchange(ref this.closed, handler2, original);
-					if (ReferenceEquals(handler3, original))
+					ClientXmlSocketCloseHandler updated = (ClientXmlSocketCloseHandler)Delegate.Remove(original, value);
+					ClientXmlSocketCloseHandler previous = Interlocked.CompareExchange(ref this.closed, updated, original);
+					if (ReferenceEquals(previous, original))
 					{
 						return;
 					}
@@ -82,9 +82,9 @@ namespace XmlSockets
 				while (true)
 				{
 					ClientXmlSocketReceiveHandler original = this.receive;
-					ClientXmlSocketReceiveHandler handler2 = (ClientXmlSocketReceiveHandler)Delegate.Combine(original, value);
-					ClientXmlSocketReceiveHandler handler3 = Interlocked.CompareExchange(ref this.receive, handler2, original);
-					if (ReferenceEquals(handler3, original))
+					ClientXmlSocketReceiveHandler updated = (ClientXmlSocketReceiveHandler)Delegate.Combine(original, value);
+					ClientXmlSocketReceiveHandler previous = Interlocked.CompareExchange(ref this.receive, updated, original);
+					if (ReferenceEquals(previous, original))
 					{
 						return;
 					}
@@ -95,9 +95,9 @@ namespace XmlSockets
 				while (true)
 				{
 					ClientXmlSocketReceiveHandler original = this.receive;
-					ClientXmlSocketReceiveHandler handler2 = (ClientXmlSocketReceiveHandler)Delegate.Remove(original, value);
-					ClientXmlSocketReceiveHandler handler3 = Interlocked.CompareExchange(ref this.receive, handler2, original);
-					if (ReferenceEquals(handler3, original))
+					ClientXmlSocketReceiveHandler updated = (ClientXmlSocketReceiveHandler)Delegate.Remove(original, value);
+					ClientXmlSocketReceiveHandler previous = Interlocked.CompareExchange(ref this.receive, updated, original);
+					if (ReferenceEquals(previous, original))
 					{
 						return;
 					}
@@ -198,11 +198,11 @@ namespace XmlSockets
 				close();
 				this.closed = null;
 				this.receive = null;
-				this.reaceiveLoopTask = null;
+				this.receiveLoopTask = null;
 			}
 		}
 
-		public static ClientXmlSocket Create(XmlSocket xmlSocket, ClientXmlSocketReceiveHandler recieveHandler, SynchronizationContext synchronizationContext = null)
+		public static ClientXmlSocket Create(XmlSocket xmlSocket, ClientXmlSocketReceiveHandler receiveHandler, SynchronizationContext synchronizationContext = null)
 		{
 			if (!xmlSocket.Connected) {
 				throw new IOException("Socket is Not connected");
@@ -214,20 +214,20 @@ namespace XmlSockets
             // The settings are copied from the existing reader, so the sizes match the socket
             // actually in use.
             o.SocketCreateInfo = new XmlSocketCreateInfo();
-            o.SocketCreateInfo.MaxMessageSize = xmlSocket.Reader.MaxAMessageSize;
+            o.SocketCreateInfo.MaxMessageSize = xmlSocket.Reader.MaxMessageSize;
             o.SocketCreateInfo.RecieveBuffer = xmlSocket.Reader.stream.Capacity;
             o.SocketCreateInfo.RecieveTmpBuffer = xmlSocket.Reader.ReceiveTmpBufferSize;
             
 			// The handler is added before the loop starts so the first messages reach it.
-			o.Received += recieveHandler;
+			o.Received += receiveHandler;
 			o.receiveLoopStart();
 
 			return o;
 		}
 
-		public static ClientXmlSocket Create(StreamSocket socket, ClientXmlSocketReceiveHandler recieveHandler, SynchronizationContext synchronizationContext = null)
+		public static ClientXmlSocket Create(StreamSocket socket, ClientXmlSocketReceiveHandler receiveHandler, SynchronizationContext synchronizationContext = null)
 		{
-			return Create(XmlSockets.XmlSocket.Create(socket), recieveHandler, synchronizationContext);
+			return Create(XmlSockets.XmlSocket.Create(socket), receiveHandler, synchronizationContext);
 		}
 
 		
@@ -235,7 +235,7 @@ namespace XmlSockets
 		
 		void receiveLoopStart()
 		{
-			this.reaceiveLoopTask = receiveStartAsync();
+			this.receiveLoopTask = receiveStartAsync();
 		}
 
 		private async Task receiveStartAsync()
@@ -303,7 +303,7 @@ namespace XmlSockets
 			} catch (System.IO.IOException e) {
 				// Close clears XmlSocket, so a read failure caused by an explicit Close raises no
 				// second Closed event. Other exception types are not caught and stay in
-				// reaceiveLoopTask.
+				// receiveLoopTask.
 				if (this.Connected) {
 					this.Close(e, e.Message);
 				}

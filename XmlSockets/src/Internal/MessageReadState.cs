@@ -7,7 +7,7 @@ namespace XmlSockets.Internal
     {
         None,
         Completed,
-        NotCmpleted,
+        NotCompleted,
         NotXmlMessage
     }
 }

@@ -14,12 +14,12 @@ namespace XmlSockets.Internal
 
 		public XmlMessageReader(XmlSocketCreateInfo createInfo)
 		{
-			MaxAMessageSize = createInfo.MaxMessageSize;
+			MaxMessageSize = createInfo.MaxMessageSize;
 			ReceiveTmpBufferSize = createInfo.RecieveTmpBuffer;
 			stream = new MemoryStream(createInfo.RecieveBuffer);
 		}
 
-		public int MaxAMessageSize { get; private set; }
+		public int MaxMessageSize { get; private set; }
 
 		public int ReceiveTmpBufferSize { get; private set; }
 
@@ -32,13 +32,13 @@ namespace XmlSockets.Internal
 			message = null;
 			var end = Array.IndexOf(data, (byte)0, offset);
 			var count = (end < 0 ? data.Length : end) - offset;
-			if (stream.Length + count > MaxAMessageSize) {
-				throw new IOException("The message is larger than " + MaxAMessageSize + " bytes");
+			if (stream.Length + count > MaxMessageSize) {
+				throw new IOException("The message is larger than " + MaxMessageSize + " bytes");
 			}
 			stream.Write(data, offset, count);
 			if (end < 0) {
 				offset = data.Length;
-				return MessageReadState.NotCmpleted;
+				return MessageReadState.NotCompleted;
 			}
 			offset = end + 1;
 			var bytes = stream.ToArray();
