@@ -54,9 +54,8 @@ namespace Alvetra.Converters
             // The input document is a placeholder; only the select expression produces the result.
             input.LoadXml("<r/>");
             var result = processor.TransformToString(input);
-            var expected = XDocument.Parse(result);
-            var actual = expected.Element("result").Value;
-            return actual;
+            var document = XDocument.Parse(result);
+            return document.Element("result").Value;
         }
     }
 }

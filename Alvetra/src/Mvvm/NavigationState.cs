@@ -230,7 +230,7 @@ namespace Alvetra.Mvvm
       var sourcePageType = _frame.SourcePageType;
       // Only a change of page type counts as leaving; navigating to the same type does not notify
       // the old model.
-      var sourceTypeChanged = currentSourcePageType == sourcePageType ? false : true;
+      var sourceTypeChanged = currentSourcePageType != sourcePageType;
 
       if (sourceTypeChanged && pageModel != null)
       {

@@ -182,7 +182,7 @@ namespace Alvetra.Mvvm.Behaviors
             // close the popup.
             contentControl.AddHandler(
                 UIElement.TappedEvent,
-                new TappedEventHandler((param0, param1) =>
+                new TappedEventHandler((sender, e) =>
                 {
                     // The flag is read at tap time, so a LightDismiss change made after opening
                     // still applies.
